@@ -150,7 +150,7 @@ namespace GameCreator
             {
                 // Reaching the goal shows the banner and holds it for 100 updates before it slides
                 // back off screen.
-                if (Level.IsCollidingWithEntity(Player, typeof(GoalEntity)))
+                if (Level.IsCollidingWithEntity(Player, typeof(GoalEntity), 0, 0))
                 {
                     winSound.Play();
                     goalText.Y = 1;
