@@ -204,7 +204,7 @@ namespace GameCreator
 
                     if (Keyboard.GetState().IsKeyDown(Keys.S) || Keyboard.GetState().IsKeyDown(Keys.Down))
                     {
-                        if (Camera.Y < Level.Width * 8 - 80)
+                        if (Camera.Y < Level.Height * 8 - 64)
                             Camera.Y += CAMERA_SPEED;
                     }
 
@@ -216,7 +216,7 @@ namespace GameCreator
 
                     if (Keyboard.GetState().IsKeyDown(Keys.D) || Keyboard.GetState().IsKeyDown(Keys.Right))
                     {
-                        if (Camera.X < Level.Height * 8 - 64)
+                        if (Camera.X < Level.Width * 8 - 80)
                             Camera.X += CAMERA_SPEED;
                     }
 
