@@ -148,6 +148,8 @@ namespace GameCreator
 
             if (IsPlaying)
             {
+                Level.Update(gameTime);
+
                 // Reaching the goal shows the banner and holds it for 100 updates before it slides
                 // back off screen.
                 if (Level.IsCollidingWithEntity(Player, typeof(GoalEntity), 0, 0))
@@ -162,8 +164,6 @@ namespace GameCreator
                 // test run and puts the player back.
                 if (Player.Y > Level.Height * 8)
                     Pause();
-
-                Level.Update(gameTime);
 
                 // While playing, the editor buttons slide down one pixel per update until they are
                 // off the 64-pixel-high view.
