@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -93,8 +96,33 @@ namespace VelviVio.Graphics
             LoadFromJson(file);
         }
 
+        /// <summary>
+        /// Reads an Aseprite sprite-sheet JSON file: its frames, as an array or as an object keyed
+        /// by frame name, and the frame tags in meta.frameTags, if any, in file order.
+        /// </summary>
         public void LoadFromJson(string file)
         {
+            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
+            {
+                JsonElement root = document.RootElement;
+                JsonElement framesElement = root.GetProperty("frames");
+                IEnumerable<JsonElement> frameElements = framesElement.ValueKind == JsonValueKind.Array
+                    ? framesElement.EnumerateArray()
+                    : framesElement.EnumerateObject().Select(property => property.Value);
+
+                foreach (JsonElement frame in frameElements)
+                {
+                    JsonElement bounds = frame.GetProperty("frame");
+                    AddFrame(new Frame(new Rectangle(bounds.GetProperty("x").GetInt32(), bounds.GetProperty("y").GetInt32(),
+                        bounds.GetProperty("w").GetInt32(), bounds.GetProperty("h").GetInt32()), frame.GetProperty("duration").GetInt32()));
+                }
+
+                if (root.TryGetProperty("meta", out JsonElement meta) && meta.TryGetProperty("frameTags", out JsonElement frameTags))
+                {
+                    foreach (JsonElement frameTag in frameTags.EnumerateArray())
+                        AddFrameTag(new FrameTag(frameTag.GetProperty("name").GetString(), frameTag.GetProperty("from").GetInt32(), frameTag.GetProperty("to").GetInt32()));
+                }
+            }
         }
 
         public void AddFrame(Frame frame)
