@@ -21,7 +21,7 @@ namespace GameCreator.Tests
         /// Opens the dialog above the File menu, as the File menu does, types the name into its
         /// name field and clicks its confirm button.
         /// </summary>
-        (MenuManager menuManager, string message) Confirm(LevelEditorScene scene, bool isSaving, string name)
+        (MenuManager menuManager, SaveLoadMenu dialog, string message) Confirm(LevelEditorScene scene, bool isSaving, string name)
         {
             var menuManager = new MenuManager();
             menuManager.OpenMenu(new FileMenu(fixture.Content, scene, menuManager));
@@ -32,7 +32,7 @@ namespace GameCreator.Tests
             texts.Single(t => t.Y == 16).Text = name;
             dialog.Components.OfType<SymbolButton>().Single(b => b.Symbol == (isSaving ? Symbol.Disc : Symbol.Folder)).OnClick(dialog);
 
-            return (menuManager, texts.Single(t => t.Y == 27).Text);
+            return (menuManager, dialog, texts.Single(t => t.Y == 27).Text);
         }
 
         [Fact]
@@ -68,7 +68,7 @@ namespace GameCreator.Tests
         }
 
         [Fact]
-        public void AnEmptyNameSavesNothingAndAnUnknownNameLoadsNothing()
+        public void AnEmptyNameSavesNothingAnUnknownNameLoadsNothingAndBackReturnsToTheFileMenu()
         {
             var scene = fixture.StartEditor();
             var level = scene.Level;
@@ -81,6 +81,10 @@ namespace GameCreator.Tests
             Assert.Equal(("NOT FOUND", 2), (missing.message, missing.menuManager.Count));
             Assert.Same(level, scene.Level);
             Assert.False(scene.WasPressed);
+
+            // The back button closes the dialog alone, back to the File menu.
+            missing.dialog.Components.OfType<SymbolButton>().Single(b => b.Symbol == Symbol.Back).OnClick(missing.dialog);
+            Assert.Equal(1, missing.menuManager.Count);
         }
     }
 }
