@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 using GameCreator.UI;
 using GameCreator.World;
@@ -85,6 +87,21 @@ namespace GameCreator.Tests
             // The back button closes the dialog alone, back to the File menu.
             missing.dialog.Components.OfType<SymbolButton>().Single(b => b.Symbol == Symbol.Back).OnClick(missing.dialog);
             Assert.Equal(1, missing.menuManager.Count);
+        }
+
+        [Fact]
+        public async Task ALevelFileCutShortInAnEntityNameThrowsInsteadOfReadingOnForever()
+        {
+            var level = new Level(fixture.Content, 2, 2);
+            level.AddEntity(new FlowerEntity(level, 3, 4));
+            level.SaveToFile("CUT");
+            var bytes = File.ReadAllBytes("Saves/CUT.lvl");
+            File.WriteAllBytes("Saves/CUT.lvl", bytes[..^20]);
+
+            var load = Task.Run(() => new Level(fixture.Content, 0, 0).LoadFromFile("CUT"));
+
+            // Without an end-of-file check this times out instead.
+            await Assert.ThrowsAsync<EndOfStreamException>(() => load.WaitAsync(TimeSpan.FromSeconds(5)));
         }
     }
 }

@@ -473,8 +473,7 @@ namespace GameCreator.World
 
         /// <summary>
         /// Returns false only when the file is missing. Malformed hex, an unknown entity type, or a
-        /// file cut short all throw. The reader stays open if an exception happens after it is
-        /// opened.
+        /// file cut short all throw.
         /// </summary>
         public bool LoadFromFile(string path)
         {
@@ -485,7 +484,7 @@ namespace GameCreator.World
 
             try
             {
-                StreamReader reader = new StreamReader("Saves/" + path + ".lvl");
+                using StreamReader reader = new StreamReader("Saves/" + path + ".lvl");
 
                 char[] c = new char[8];
                 
@@ -543,10 +542,14 @@ namespace GameCreator.World
                 for (int i = 0; i < numEntities; i++)
                 {
                     string entityType = "";
-                    char temp;
-                    while ((temp = (char)reader.Read()) != '\0')
+                    int temp;
+                    while ((temp = reader.Read()) != '\0')
                     {
-                        entityType += temp.ToString();
+                        if (temp == -1)
+                        {
+                            throw new EndOfStreamException("Level file ends inside an entity type name: " + entityType);
+                        }
+                        entityType += ((char)temp).ToString();
                     }
                     reader.ReadBlock(c, 0, 8);
                     x = int.Parse(new string(c), System.Globalization.NumberStyles.HexNumber);
