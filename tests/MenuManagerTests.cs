@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 using GameCreator.UI;
 
@@ -37,6 +38,21 @@ namespace GameCreator.Tests
             menuManager.CloseMenu();
             Assert.Equal(0, menuManager.Count);
             menuManager.Update();
+        }
+
+        [Fact]
+        public void ASymbolButtonWithNoSymbolIsUpdatedAndDrawnAsNothing()
+        {
+            var menuManager = new MenuManager();
+            var menu = new Menu(fixture.Content);
+            menu.Add(new SymbolButton(Symbol.Play, 0, 0) { Symbol = null });
+            menuManager.OpenMenu(menu);
+            var spriteBatch = new SpriteBatch(fixture.Game.GraphicsDevice);
+
+            menuManager.Update();
+            spriteBatch.Begin();
+            menuManager.Draw(spriteBatch);
+            spriteBatch.End();
         }
     }
 }

@@ -105,7 +105,7 @@ namespace GameCreator.UI
             }
             else
             {
-                spriteBatch.Draw(symbolAtlas, new Vector2(X, Y), Symbol.Bounds, Color.White);
+                // With no symbol there is nothing to draw, as Update ignores the button too.
             }
         }
     }
