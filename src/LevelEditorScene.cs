@@ -271,7 +271,7 @@ namespace GameCreator
                                         if (Level.GetTile((int)x / 8, (int)y / 8) != currentTile)
                                         {
                                             Level.SetTile(currentTile, (int)x / 8, (int)y / 8);
-                                            breakSound.Play();
+                                            placeSound.Play();
                                         }
                                     }
                                 }
@@ -290,7 +290,7 @@ namespace GameCreator
                                         if (Level.GetTile((int)x / 8, (int)y / 8) != TileType.None)
                                         {
                                             Level.SetTile(currentTile, (int)x / 8, (int)y / 8);
-                                            placeSound.Play();
+                                            breakSound.Play();
                                         }
                                     }
                                     Level.SetTile(TileType.None, (int)x / 8, (int)y / 8);
