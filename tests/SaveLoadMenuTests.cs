@@ -90,18 +90,21 @@ namespace GameCreator.Tests
         }
 
         [Fact]
-        public async Task ALevelFileCutShortInAnEntityNameThrowsInsteadOfReadingOnForever()
+        public void ALevelFileCutShortInAnEntityNameThrowsInsteadOfReadingOnForever()
         {
             var level = new Level(fixture.Content, 2, 2);
             level.AddEntity(new FlowerEntity(level, 3, 4));
             level.SaveToFile("CUT");
             var bytes = File.ReadAllBytes("Saves/CUT.lvl");
             File.WriteAllBytes("Saves/CUT.lvl", bytes[..^20]);
+            var loaded = new Level(fixture.Content, 0, 0);
 
-            var load = Task.Run(() => new Level(fixture.Content, 0, 0).LoadFromFile("CUT"));
+            // The test stays on the game's thread, which MonoGame needs for its graphics work;
+            // only the load runs aside, so that without an end-of-file check the wait gives up.
+            var load = Task.Run(() => loaded.LoadFromFile("CUT"));
 
-            // Without an end-of-file check this times out instead.
-            await Assert.ThrowsAsync<EndOfStreamException>(() => load.WaitAsync(TimeSpan.FromSeconds(5)));
+            var error = Assert.Throws<AggregateException>(() => load.Wait(TimeSpan.FromSeconds(5)));
+            Assert.IsType<EndOfStreamException>(error.InnerException);
         }
     }
 }
