@@ -44,13 +44,12 @@ namespace GameCreator.UI
         {
             base.Update(menu);
 
-            int mouseX = Microsoft.Xna.Framework.Input.Mouse.GetState().X / 12;
-            int mouseY = Microsoft.Xna.Framework.Input.Mouse.GetState().Y / 12;
-            var rectangle = new Rectangle(X, Y, Width, Height);
+            int mouseX = Mouse.GetState().X / 12;
+            int mouseY = Mouse.GetState().Y / 12;
 
-            if (Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton == ButtonState.Pressed)
+            if (Mouse.GetState().LeftButton == ButtonState.Pressed)
             {
-                if (mouseX >= X && mouseX < X + rectangle.Width && mouseY >= Y && mouseY < Y + rectangle.Height)
+                if (mouseX >= X && mouseX < X + Width && mouseY >= Y && mouseY < Y + Height)
                 {
                     // OnClick fires once per press. OnPressing fires on every frame the press is
                     // held inside the bounds.

@@ -47,11 +47,11 @@ namespace GameCreator.UI
 
             // The mouse position is divided by 12 to turn window pixels into menu units. For
             // example, pixel 60 becomes unit 5.
-            int mouseX = Microsoft.Xna.Framework.Input.Mouse.GetState().X / 12;
-            int mouseY = Microsoft.Xna.Framework.Input.Mouse.GetState().Y / 12;
+            int mouseX = Mouse.GetState().X / 12;
+            int mouseY = Mouse.GetState().Y / 12;
             var bounds = Symbol.Bounds;
 
-            if (Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton == ButtonState.Pressed)
+            if (Mouse.GetState().LeftButton == ButtonState.Pressed)
             {
                 if (mouseX >= X && mouseX < X + bounds.Width && mouseY >= Y && mouseY < Y + bounds.Height)
                 {
@@ -89,8 +89,8 @@ namespace GameCreator.UI
 
             if (Symbol != null)
             {
-                int mouseX = Microsoft.Xna.Framework.Input.Mouse.GetState().X / 12;
-                int mouseY = Microsoft.Xna.Framework.Input.Mouse.GetState().Y / 12;
+                int mouseX = Mouse.GetState().X / 12;
+                int mouseY = Mouse.GetState().Y / 12;
                 var bounds = Symbol.Bounds;
 
                 // When the mouse is over the button, the symbol is tinted gray as a hover cue.
