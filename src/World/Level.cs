@@ -88,19 +88,19 @@ namespace GameCreator.World
             // TileType value, which Tile.Connect treats as empty.
             TileType[] sides = new TileType[8];
 
-            if (x + 0 >= 0 && x + 0 < Width && y + -1 >= 0 && y + -1 < Height && tiles[x, y - 1] != null)
+            if (x >= 0 && x < Width && y - 1 >= 0 && y - 1 < Height && tiles[x, y - 1] != null)
             {
                 sides[0] = tiles[x, y - 1].TileType;
                 // The neighbours are refreshed after this cell has already been set, so they see
                 // the new tile, or see the gap when the cell was cleared.
                 UpdateSides(x, y - 1);
             }
-            if (x + 1 >= 0 && x + 1 < Width && y + -1 >= 0 && y + -1 < Height && tiles[x + 1, y - 1] != null)
+            if (x + 1 >= 0 && x + 1 < Width && y - 1 >= 0 && y - 1 < Height && tiles[x + 1, y - 1] != null)
             {
                 sides[1] = tiles[x + 1, y - 1].TileType;
                 UpdateSides(x + 1, y - 1);
             }
-            if (x + 1 >= 0 && x + 1 < Width && y + 0 >= 0 && y + 0 < Height && tiles[x + 1, y] != null)
+            if (x + 1 >= 0 && x + 1 < Width && y >= 0 && y < Height && tiles[x + 1, y] != null)
             {
                 sides[2] = tiles[x + 1, y].TileType;
                 UpdateSides(x + 1, y);
@@ -110,22 +110,22 @@ namespace GameCreator.World
                 sides[3] = tiles[x + 1, y + 1].TileType;
                 UpdateSides(x + 1, y + 1);
             }
-            if (x + 0 >= 0 && x + 0 < Width && y + 1 >= 0 && y + 1 < Height && tiles[x, y + 1] != null)
+            if (x >= 0 && x < Width && y + 1 >= 0 && y + 1 < Height && tiles[x, y + 1] != null)
             {
                 sides[4] = tiles[x, y + 1].TileType;
                 UpdateSides(x, y + 1);
             }
-            if (x + -1 >= 0 && x + -1 < Width && y + 1 >= 0 && y + 1 < Height && tiles[x - 1, y + 1] != null)
+            if (x - 1 >= 0 && x - 1 < Width && y + 1 >= 0 && y + 1 < Height && tiles[x - 1, y + 1] != null)
             {
                 sides[5] = tiles[x - 1, y + 1].TileType;
                 UpdateSides(x - 1, y + 1);
             }
-            if (x + -1 >= 0 && x + -1 < Width && y + 0 >= 0 && y + 0 < Height && tiles[x - 1, y] != null)
+            if (x - 1 >= 0 && x - 1 < Width && y >= 0 && y < Height && tiles[x - 1, y] != null)
             {
                 sides[6] = tiles[x - 1, y].TileType;
                 UpdateSides(x - 1, y);
             }
-            if (x + -1 >= 0 && x + -1 < Width && y + -1 >= 0 && y + -1 < Height && tiles[x - 1, y - 1] != null)
+            if (x - 1 >= 0 && x - 1 < Width && y - 1 >= 0 && y - 1 < Height && tiles[x - 1, y - 1] != null)
             {
                 sides[7] = tiles[x - 1, y - 1].TileType;
                 UpdateSides(x - 1, y - 1);
@@ -585,15 +585,15 @@ namespace GameCreator.World
         {
             TileType[] sides = new TileType[8];
 
-            if (x + 0 >= 0 && x + 0 < Width && y + -1 >= 0 && y + -1 < Height && tiles[x, y - 1] != null)
+            if (x >= 0 && x < Width && y - 1 >= 0 && y - 1 < Height && tiles[x, y - 1] != null)
             {
                 sides[0] = tiles[x, y - 1].TileType;
             }
-            if (x + 1 >= 0 && x + 1 < Width && y + -1 >= 0 && y + -1 < Height && tiles[x + 1, y - 1] != null)
+            if (x + 1 >= 0 && x + 1 < Width && y - 1 >= 0 && y - 1 < Height && tiles[x + 1, y - 1] != null)
             {
                 sides[1] = tiles[x + 1, y - 1].TileType;
             }
-            if (x + 1 >= 0 && x + 1 < Width && y + 0 >= 0 && y + 0 < Height && tiles[x + 1, y] != null)
+            if (x + 1 >= 0 && x + 1 < Width && y >= 0 && y < Height && tiles[x + 1, y] != null)
             {
                 sides[2] = tiles[x + 1, y].TileType;
             }
@@ -601,19 +601,19 @@ namespace GameCreator.World
             {
                 sides[3] = tiles[x + 1, y + 1].TileType;
             }
-            if (x + 0 >= 0 && x + 0 < Width && y + 1 >= 0 && y + 1 < Height && tiles[x, y + 1] != null)
+            if (x >= 0 && x < Width && y + 1 >= 0 && y + 1 < Height && tiles[x, y + 1] != null)
             {
                 sides[4] = tiles[x, y + 1].TileType;
             }
-            if (x + -1 >= 0 && x + -1 < Width && y + 1 >= 0 && y + 1 < Height && tiles[x - 1, y + 1] != null)
+            if (x - 1 >= 0 && x - 1 < Width && y + 1 >= 0 && y + 1 < Height && tiles[x - 1, y + 1] != null)
             {
                 sides[5] = tiles[x - 1, y + 1].TileType;
             }
-            if (x + -1 >= 0 && x + -1 < Width && y + 0 >= 0 && y + 0 < Height && tiles[x - 1, y] != null)
+            if (x - 1 >= 0 && x - 1 < Width && y >= 0 && y < Height && tiles[x - 1, y] != null)
             {
                 sides[6] = tiles[x - 1, y].TileType;
             }
-            if (x + -1 >= 0 && x + -1 < Width && y + -1 >= 0 && y + -1 < Height && tiles[x - 1, y - 1] != null)
+            if (x - 1 >= 0 && x - 1 < Width && y - 1 >= 0 && y - 1 < Height && tiles[x - 1, y - 1] != null)
             {
                 sides[7] = tiles[x - 1, y - 1].TileType;
             }
