@@ -525,7 +525,7 @@ namespace GameCreator.World
                         // joins match the saved grid.
                         if (tileIDs[i] != 0)
                         {
-                            SetTile((TileType)Enum.ToObject(typeof(TileType), (int)tileIDs[i]), x, y);   
+                            SetTile((TileType)tileIDs[i], x, y);   
                         }
                         x++;
                         if (x >= Width)
@@ -542,14 +542,14 @@ namespace GameCreator.World
                 for (int i = 0; i < numEntities; i++)
                 {
                     string entityType = "";
-                    int temp;
-                    while ((temp = reader.Read()) != '\0')
+                    int character;
+                    while ((character = reader.Read()) != '\0')
                     {
-                        if (temp == -1)
+                        if (character == -1)
                         {
                             throw new EndOfStreamException("Level file ends inside an entity type name: " + entityType);
                         }
-                        entityType += ((char)temp).ToString();
+                        entityType += (char)character;
                     }
                     reader.ReadBlock(c, 0, 8);
                     x = int.Parse(new string(c), System.Globalization.NumberStyles.HexNumber);
