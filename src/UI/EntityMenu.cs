@@ -24,8 +24,8 @@ namespace GameCreator.UI
             exit.OnClick = delegate(Menu menu)
             {
                 menuManager.CloseMenu();
-                // Set after the menu closes. The scene appears to use this to ignore the same
-                // click when placing or removing things.
+                // Set after the menu closes, so the scene ignores the same click until the button
+                // is released instead of placing or removing things with it.
                 scene.WasPressed = true;
             };
             Add(exit);
