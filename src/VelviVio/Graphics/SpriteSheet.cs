@@ -201,8 +201,7 @@ namespace VelviVio.Graphics
 
         public void Update(GameTime gameTime)
         {
-            double elapsedSeconds = gameTime.ElapsedGameTime.TotalSeconds;
-            elapsedTime += elapsedSeconds;
+            elapsedTime += gameTime.ElapsedGameTime.TotalSeconds;
 
             // Duration is in milliseconds. Subtracting it rather than zeroing keeps the leftover
             // time, so a 100 ms frame reached after 0.13 s carries 0.03 s into the next frame.
