@@ -36,8 +36,7 @@ namespace GameCreator.UI
             };
             Add(newLevelButton);
 
-            var newLevelText = new MenuText(16, 16, "NEW LEVEL");
-            Add(newLevelText);
+            Add(new MenuText(16, 16, "NEW LEVEL"));
 
             var saveButton = new SymbolButton(Symbol.Disc, 4, 27);
             saveButton.OnClick = delegate(Menu x)
@@ -48,8 +47,7 @@ namespace GameCreator.UI
             };
             Add(saveButton);
 
-            var saveText = new MenuText(16, 27, "SAVE LEVEL");
-            Add(saveText);
+            Add(new MenuText(16, 27, "SAVE LEVEL"));
 
             var loadButton = new SymbolButton(Symbol.Folder, 4, 38);
             loadButton.OnClick = delegate(Menu x)
@@ -58,16 +56,14 @@ namespace GameCreator.UI
             };
             Add(loadButton);
 
-            var loadText = new MenuText(16, 38, "LOAD LEVEL");
-            Add(loadText);
+            Add(new MenuText(16, 38, "LOAD LEVEL"));
 
             var exitButton = new SymbolButton(Symbol.Exit, 4, 49);
             // Exit ends the process at once with code 0 and runs no save or cleanup.
             exitButton.OnClick = delegate(Menu x) { Environment.Exit(0); };
             Add(exitButton);
 
-            var exitText = new MenuText(16, 49, "EXIT");
-            Add(exitText);
+            Add(new MenuText(16, 49, "EXIT"));
         }
 
         public override void Draw(SpriteBatch spriteBatch)
